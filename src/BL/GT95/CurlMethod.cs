@@ -1,0 +1,14 @@
+namespace LiveLink.BL.GT95;
+
+/// <summary>
+/// Member names spell the HTTP method tokens, so ToString() gives the request verb.
+/// </summary>
+public enum CurlMethod
+{
+	GET,
+	POST,
+	PUT,
+	DELETE,
+	PATCH,
+	HEAD
+};
