@@ -48,9 +48,7 @@ int login(const char *qrFilename, const char *sessionPath)
 {
 	if (!write_file(qrFilename, "") || !write_file(sessionPath, qrFilename))
 		return 0;
-	snprintf(session, sizeof session, "%s", sessionPath);
-	connected = 1;
-	return 1;
+	return restoreSession(sessionPath);
 }
 
 int IsConnected(void)
