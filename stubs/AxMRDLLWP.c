@@ -109,4 +109,5 @@ int mrestoreSession(const char *sessionPath) __attribute__((alias("restoreSessio
 int mlogin(const char *qrFilename, const char *sessionPath) __attribute__((alias("login")));
 const char *msendWP(int msgType, const char *mobileNo, const char *tmsg) __attribute__((alias("sendWP")));
 int mIsConnected(void) __attribute__((alias("IsConnected")));
+void mDisconnectWP(void) __attribute__((alias("DisconnectWP")));
 void mLogoutWP(void) __attribute__((alias("LogoutWP")));

@@ -41,20 +41,28 @@ namespace LiveLink.Tests
             string sessionPath = Login();
 
             Assert.Equal("sent message 1 to 919800000001", await Post("msgType=0&mobileNo=919800000001&tmsg=Hello there"));
-            Assert.Equal("sent message 2 to 919800000002", await Post("msgType=1&mobileNo=919800000002&tmsg=Hi%20again"));
-            Assert.Equal(new[] { "0\t919800000001\tHello there", "1\t919800000002\tHi again" }, File.ReadAllLines(sessionPath + ".sent"));
+            Assert.Equal("sent message 2 to 919800000002", await Post("msgType=1&mobileNo=919800000002&tmsg=Tom%20%26%20Jerry"));
+            Assert.Equal(new[] { "0\t919800000001\tHello there", "1\t919800000002\tTom & Jerry" }, File.ReadAllLines(sessionPath + ".sent"));
         }
 
         [Fact]
-        public async Task PreflightGetsCorsHeaders()
+        public async Task PreflightGetsCorsHeadersAndForeignPagesAreRefused()
         {
-            var response = await objHttpClient.SendAsync(new HttpRequestMessage(HttpMethod.Options, url));
+            var preflight = new HttpRequestMessage(HttpMethod.Options, url);
+            preflight.Headers.Add("Origin", "http://localhost:3000");
+            var response = await objHttpClient.SendAsync(preflight);
 
             Assert.Equal(HttpStatusCode.OK, response.StatusCode);
-            Assert.Equal("*", string.Join(",", response.Headers.GetValues("Access-Control-Allow-Origin")));
+            Assert.Equal("http://localhost:3000", string.Join(",", response.Headers.GetValues("Access-Control-Allow-Origin")));
             Assert.True(response.Headers.Contains("Access-Control-Allow-Methods"));
             Assert.True(response.Headers.Contains("Access-Control-Allow-Headers"));
             Assert.Equal("LiveLink Server", response.Headers.Server.ToString());
+
+            string sessionPath = Login();
+            var foreignPost = new HttpRequestMessage(HttpMethod.Post, url) { Content = new StringContent("msgType=0&mobileNo=919800000001&tmsg=Hi") };
+            foreignPost.Headers.Add("Origin", "http://example.com");
+            Assert.Equal(HttpStatusCode.Forbidden, (await objHttpClient.SendAsync(foreignPost)).StatusCode);
+            Assert.False(File.Exists(sessionPath + ".sent"));
         }
 
         [Fact]

@@ -9,7 +9,7 @@ namespace LiveLink.Tests
     public class SessionTests
     {
         [Fact]
-        public void LoginRestoreLogoutAndLegacyDisconnect()
+        public void LoginDisconnectRestoreLogoutAndLegacyDisconnect()
         {
             string dir = Directory.CreateTempSubdirectory().FullName;
             string sessionPath = Path.Combine(dir, "session.dat");
@@ -18,6 +18,8 @@ namespace LiveLink.Tests
             Assert.True(objGoDll_Wrapper.wrapper_Login(Path.Combine(dir, "qrcode.png"), sessionPath));
             Assert.True(File.Exists(sessionPath));
             Assert.True(objGoDll_Wrapper.wrapper_IsConnected());
+            objGoDll_Wrapper.wrapper_Disconnect();
+            Assert.False(objGoDll_Wrapper.wrapper_IsConnected());
             Assert.True(objGoDll_Wrapper.wrapper_RestoreSession(sessionPath));
 
             objGoDll_Wrapper.wrapper_Logout();

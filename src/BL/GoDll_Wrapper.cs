@@ -11,7 +11,7 @@ namespace LiveLink.BL
         public bool wrapper_RestoreSession(string sessionPath)
         {
             bool loggedIn = false;
-            byte[] arg1 = Encoding.UTF8.GetBytes(sessionPath);
+            byte[] arg1 = [.. Encoding.UTF8.GetBytes(sessionPath), 0];
 
             if (useMultiWP)
                 loggedIn = GoDll_ReferenceHelper.mrestoreSession(arg1) == 1 ? true : false;
@@ -24,8 +24,8 @@ namespace LiveLink.BL
         public bool wrapper_Login(string qrFilename, string sessionPath)
         {
             bool loggedIn = false;
-            byte[] arg1 = Encoding.UTF8.GetBytes(qrFilename);
-            byte[] arg2 = Encoding.UTF8.GetBytes(sessionPath);
+            byte[] arg1 = [.. Encoding.UTF8.GetBytes(qrFilename), 0];
+            byte[] arg2 = [.. Encoding.UTF8.GetBytes(sessionPath), 0];
 
             if (useMultiWP)
                 loggedIn = GoDll_ReferenceHelper.mlogin(arg1, arg2) == 1 ? true : false;
@@ -38,8 +38,8 @@ namespace LiveLink.BL
         public string wrapper_SendWhatsapp(int msgType, string mobileNo, string tmsg)
         {
             string result="";
-            byte[] arg1 = Encoding.UTF8.GetBytes(mobileNo);
-            byte[] arg2 = Encoding.UTF8.GetBytes(tmsg);
+            byte[] arg1 = [.. Encoding.UTF8.GetBytes(mobileNo), 0];
+            byte[] arg2 = [.. Encoding.UTF8.GetBytes(tmsg), 0];
 
             if (useMultiWP)
                 result = Marshal.PtrToStringAnsi(GoDll_ReferenceHelper.msendWP(msgType, arg1, arg2));
@@ -62,7 +62,9 @@ namespace LiveLink.BL
 
         public void wrapper_Disconnect()
         {
-            if (!useMultiWP)
+            if (useMultiWP)
+                GoDll_ReferenceHelper.mDisconnectWP();
+            else
                 GoDll_ReferenceHelper.DisconnectWP();
         }
 

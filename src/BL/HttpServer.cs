@@ -69,8 +69,17 @@ namespace LiveLink.BL
         {
             try
             {
+                // Refuse pages from other hosts, so that no foreign page can send messages
+                string origin = context.Request.Headers["Origin"];
+                if (origin != null && !(Uri.TryCreate(origin, UriKind.Absolute, out Uri originUri) && originUri.IsLoopback))
+                {
+                    context.Response.StatusCode = 403;
+                    context.Response.Close();
+                    return;
+                }
+
                 // Add CORS headers to fix "Failed to fetch" errors
-                context.Response.AddHeader("Access-Control-Allow-Origin", "*");  // Allow all origins
+                context.Response.AddHeader("Access-Control-Allow-Origin", origin ?? "http://localhost");  // Allow pages of this machine
                 context.Response.AddHeader("Access-Control-Allow-Methods", "GET, POST, OPTIONS");
                 context.Response.AddHeader("Access-Control-Allow-Headers", "Origin, X-Requested-With, Content-Type, Accept, Authorization");
                 context.Response.AddHeader("Server", "LiveLink Server");
@@ -92,8 +101,6 @@ namespace LiveLink.BL
                     requestData = reader.ReadToEnd();
                 }
 
-                var requestDataDecoded = HttpUtility.UrlDecode(requestData);
-
                 var objRequestProcessor = new RequestProcessor();
 
                 objRequestProcessor.DisplayLogInGUI += new RequestProcessor.DisplayLog(ObjRequestProcessor_DisplayLogInGUI);
@@ -101,7 +108,7 @@ namespace LiveLink.BL
 
                 try
                 {
-                    responseText = await objRequestProcessor.ProcessRequest(requestDataDecoded);
+                    responseText = await objRequestProcessor.ProcessRequest(requestData);
                 }
                 catch (Exception ex)
                 {
