@@ -1,4 +1,4 @@
-namespace LiveLink.BL.GT95;
+namespace LiveLink.BL;
 
 /// <summary>
 /// Member names spell the HTTP method tokens, so ToString() gives the request verb.

@@ -91,7 +91,6 @@ namespace LiveLink.BL
                     return;
                 }
 
-                var request = context.Request;
                 var response = context.Response;
 
                 string requestData;
